@@ -10,18 +10,18 @@ namespace RapidRepository.TestMobileApplication.Repositories
 		{
 			global::RapidRepository.TestMobileApplication.Entities.Customer result = base.Add(entity);
 			// Must follow the base call, so the change is included in this save.
-			global::RapidRepository.RapidContext.CurrentContext.SaveChanges();
+			global::RapidRepository.Context.RapidContext.CurrentContext.SaveChanges();
 			return result;
 		}
 		public override void Delete(System.Guid id)
 		{
 			base.Delete(id);
-			global::RapidRepository.RapidContext.CurrentContext.SaveChanges();
+			global::RapidRepository.Context.RapidContext.CurrentContext.SaveChanges();
 		}
 		public override global::RapidRepository.TestMobileApplication.Entities.Customer Update(global::RapidRepository.TestMobileApplication.Entities.Customer entity)
 		{
 			global::RapidRepository.TestMobileApplication.Entities.Customer result = base.Update(entity);
-			global::RapidRepository.RapidContext.CurrentContext.SaveChanges();
+			global::RapidRepository.Context.RapidContext.CurrentContext.SaveChanges();
 			return result;
 		}
 	}

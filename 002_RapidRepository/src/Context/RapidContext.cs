@@ -6,6 +6,7 @@ namespace RapidRepository.Context
     using RapidRepository.Database;
     using RapidRepository.DbC;
     using RapidRepository.Cache;
+    using RapidRepository.View;
     
     /// <summary>
     /// Queues add, update and delete requests until SaveChanges, and reads through the shared
@@ -24,6 +25,11 @@ namespace RapidRepository.Context
         }
 
         public List<OperationRequest> operationRequests = new List<OperationRequest>();
+
+        /// <summary>
+        /// The registered views by view type, shared by every context.
+        /// </summary>
+        public static Dictionary<Type, RapidView> rapidViews = new Dictionary<Type, RapidView>();
 
         public RapidContext(IFileManager fileManager, ISerialiser serialiser)
         {
@@ -83,6 +89,11 @@ namespace RapidRepository.Context
                         EntityCache.Remove(operationRequest.EntityType, operationRequest.EntityId);
                         break;
                 }
+
+                foreach (var rapidView in rapidViews.Values)
+                {
+                    rapidView.Apply(operationRequest, fileManager, serialiser);
+                }
             }
 
             DeleteAllOperationRequests();
@@ -128,8 +139,8 @@ namespace RapidRepository.Context
         public IList<TEntity> GetAll<TEntity>()
         {
             var results = EntityCache.GetAll<TEntity>();
-            // An empty cache for the type counts as a miss, so files are reread on each call until
-            // at least one entity of that type is cached.
+            // The cache answers only for a type whose eager load has finished; otherwise, or when
+            // it holds no entity of the type, the files are read.
             if (results != null && results.Count() > 0)
             {
                 return results;
@@ -147,6 +158,35 @@ namespace RapidRepository.Context
 
                 return entities;
             }
+        }
+
+        /// <summary>
+        /// Looks in the cache, then for the entity's file.
+        /// </summary>
+        public bool Exists<TEntity>(Guid id)
+        {
+            return EntityCache.GetById<TEntity>(id) != null || fileManager.Exists<TEntity>(id);
+        }
+
+        /// <summary>
+        /// Returns the rows of the registered view TView of TEntity.
+        /// </summary>
+        public IList<TView> Query<TEntity, TView>() where TEntity : IRapidEntity where TView : IRapidView
+        {
+            return GetView<TEntity, TView>().Query(fileManager, serialiser);
+        }
+
+        /// <summary>
+        /// Rebuilds the stored rows of the registered view TView from every saved TEntity.
+        /// </summary>
+        public void SynchroniseView<TEntity, TView>() where TEntity : IRapidEntity where TView : IRapidView
+        {
+            GetView<TEntity, TView>().Synchronise(GetAll<TEntity>(), fileManager, serialiser);
+        }
+
+        private static RapidView<TEntity, TView> GetView<TEntity, TView>() where TEntity : IRapidEntity where TView : IRapidView
+        {
+            return (RapidView<TEntity, TView>)rapidViews[typeof(TView)];
         }
 
         /// <summary>

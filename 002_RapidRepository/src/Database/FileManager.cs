@@ -4,6 +4,7 @@ namespace RapidRepository.Database
     using System.Collections.Generic;
     using System.IO;
     using System.IO.IsolatedStorage;
+    using RapidRepository.DbC;
     
     /// <summary>
     /// Keeps each entity at RapidRepository/&lt;type full name&gt;/&lt;id&gt;.json in the
@@ -13,6 +14,8 @@ namespace RapidRepository.Database
     {
         private const string rapidRepositoryDirectory = "RapidRepository";
         private const string jsonExtension = ".json";
+        // Taken around every use of the store, since an eager load reads files on another thread.
+        private static readonly object syncRoot = new object();
 
         /// <summary>
         /// Creates the base and type folders when missing, then writes with FileMode.Create, so a
@@ -20,8 +23,13 @@ namespace RapidRepository.Database
         /// </summary>
         public void Save(Type type, Guid entityId, string serialisedObject)
         {
+            Contract.Requires("type", type != null);
+            Contract.Requires("entityId", entityId != Guid.Empty);
+            Contract.Requires("serialisedObject", !string.IsNullOrEmpty(serialisedObject));
+
             try
             {
+                lock (syncRoot)
                 using (var isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
                 {
                     CreateBaseDirectoryIsNotExists(isolatedStorageFile);
@@ -50,8 +58,12 @@ namespace RapidRepository.Database
         /// </summary>
         public void Delete(Type type, Guid entityId)
         {
+            Contract.Requires("type", type != null);
+            Contract.Requires("entityId", entityId != Guid.Empty);
+
             try
             {
+                lock (syncRoot)
                 using (var isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
                 {
                     AssertRapidDatabaseExists(isolatedStorageFile);
@@ -73,8 +85,11 @@ namespace RapidRepository.Database
         /// </summary>
         public string GetFile<TEntity>(Guid fileName)
         {
+            Contract.Requires("fileName", fileName != Guid.Empty);
+
             try
             {
+                lock (syncRoot)
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
                 {
                     var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(typeof(TEntity)));
@@ -102,6 +117,7 @@ namespace RapidRepository.Database
         {
             try
             {
+                lock (syncRoot)
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
                 {
                     var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(typeof(TEntity)));
@@ -123,6 +139,21 @@ namespace RapidRepository.Database
             catch (IsolatedStorageException isolatedStorageException)
             {
                 throw isolatedStorageException;
+            }
+        }
+
+        /// <summary>
+        /// False when the type folder or the entity's file is missing.
+        /// </summary>
+        public bool Exists<TEntity>(Guid entityId)
+        {
+            Contract.Requires("entityId", entityId != Guid.Empty);
+
+            lock (syncRoot)
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
+            {
+                var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(typeof(TEntity)));
+                return store.DirectoryExists(typeDirectoryPath) && store.FileExists(Path.Combine(typeDirectoryPath, GetFileName(entityId)));
             }
         }
 

@@ -11,5 +11,6 @@ namespace RapidRepository.Database
         void Delete(Type type, Guid entityId);
         string GetFile<TEntity>(Guid fileName);
         string[] LoadFiles<TEntity>();
+        bool Exists<TEntity>(Guid entityId);
     }
 }

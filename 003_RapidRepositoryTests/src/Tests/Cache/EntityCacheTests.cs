@@ -4,6 +4,7 @@ using System.Threading;
 using Microsoft.Silverlight.Testing;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using RapidRepository.Cache;
+using RapidRepository.Context;
 
 namespace RapidRepository.Tests.Tests.Cache
 {

@@ -4,6 +4,7 @@ using System.IO.IsolatedStorage;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Microsoft.Silverlight.Testing;
 using RapidRepository;
+using RapidRepository.Database;
 
 namespace RapidRepository.Tests.Tests.Database
 {
@@ -48,9 +49,12 @@ namespace RapidRepository.Tests.Tests.Database
                 if (storageFile.DirectoryExists(path))
                 {
                     storageFile.DeleteDirectory(path);
-                    // The parent is removed after its child folder; this throws if folders for
-                    // other entity types are still inside it.
-                    storageFile.DeleteDirectory("RapidRepository");
+                    // The parent is removed after its child folder, and only when no folder of
+                    // another type (a view's, or the app's) is still inside it.
+                    if (storageFile.GetDirectoryNames("RapidRepository/*").Length == 0)
+                    {
+                        storageFile.DeleteDirectory("RapidRepository");
+                    }
                 }
             }
 
@@ -195,8 +199,9 @@ namespace RapidRepository.Tests.Tests.Database
 
             Assert.IsNotNull(results);
             Assert.AreEqual(2, results.Length);
-            // This assumes LoadFiles returns contents in save order. Contains allows extra text
-            // around the saved string.
+            // The store lists files in no set order, so the contents are sorted before they are
+            // checked. Contains allows extra text around the saved string.
+            Array.Sort(results, StringComparer.Ordinal);
             Assert.IsTrue(results[0].Contains(test1));
             Assert.IsTrue(results[1].Contains(test2));
         }

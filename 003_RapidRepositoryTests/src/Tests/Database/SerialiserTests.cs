@@ -1,6 +1,7 @@
 using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Microsoft.Silverlight.Testing;
+using RapidRepository.Database;
 
 namespace RapidRepository.Tests.Tests.Database
 {

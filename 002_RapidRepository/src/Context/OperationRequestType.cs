@@ -1,0 +1,12 @@
+namespace RapidRepository.Context
+{
+    /// <summary>
+    /// The kind of change an OperationRequest queues.
+    /// </summary>
+    public enum OperationRequestType
+    {
+        Add,
+        Update,
+        Delete
+    }
+}
