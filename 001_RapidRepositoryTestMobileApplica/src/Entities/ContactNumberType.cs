@@ -1,0 +1,8 @@
+namespace RapidRepository.TestMobileApplication.Entities
+{
+    public enum ContactNumberType
+    {
+        Landline,
+        Mobile
+    }
+}
