@@ -55,6 +55,9 @@ namespace RapidRepository.TestMobileApplication
 
         private static string[] postCodes = new string[] { "SW1 1AA", "RH55 2EE", "TF22 123", "YT5 3FD", "R1 4DE", "5TY PDD", "QZ1 3XD", "5T6 HGF" };
 
+        // One generator for every customer: generators made in a tight loop share a time seed.
+        private static Random random = new Random();
+
         /// <summary>
         /// Makes 100 separate Add calls, one per generated customer.
         /// </summary>
@@ -75,7 +78,7 @@ namespace RapidRepository.TestMobileApplication
         /// </summary>
         private static Customer CreateCustomer()
         {
-            Random r = new Random();
+            Random r = random;
 
             Customer customer = new Customer()
             {
