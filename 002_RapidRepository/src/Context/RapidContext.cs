@@ -132,7 +132,7 @@ namespace RapidRepository.Context
                 var newEntity = fileManager.GetFile<TEntity>(id);
                 var deserialisedEntity = serialiser.Deserialise<TEntity>(newEntity);
                 AddToCache(typeof(TEntity), (IRapidEntity)deserialisedEntity);
-                return (TEntity)deserialisedEntity;
+                return deserialisedEntity;
             }
         }
 

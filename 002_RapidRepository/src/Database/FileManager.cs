@@ -30,7 +30,7 @@ namespace RapidRepository.Database
             try
             {
                 lock (syncRoot)
-                using (var isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
+                using (var isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     CreateBaseDirectoryIsNotExists(isolatedStorageFile);
                     var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(type));
@@ -64,7 +64,7 @@ namespace RapidRepository.Database
             try
             {
                 lock (syncRoot)
-                using (var isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
+                using (var isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     AssertRapidDatabaseExists(isolatedStorageFile);
                     var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(type));
@@ -90,7 +90,7 @@ namespace RapidRepository.Database
             try
             {
                 lock (syncRoot)
-                using (var store = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(typeof(TEntity)));
                     if (!store.DirectoryExists(typeDirectoryPath))
@@ -118,7 +118,7 @@ namespace RapidRepository.Database
             try
             {
                 lock (syncRoot)
-                using (var store = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(typeof(TEntity)));
                     if (!store.DirectoryExists(typeDirectoryPath))
@@ -150,7 +150,7 @@ namespace RapidRepository.Database
             Contract.Requires("entityId", entityId != Guid.Empty);
 
             lock (syncRoot)
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication()) // manage an IsolatedStorageFile
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
             {
                 var typeDirectoryPath = Path.Combine(rapidRepositoryDirectory, GetDirectoryPath(typeof(TEntity)));
                 return store.DirectoryExists(typeDirectoryPath) && store.FileExists(Path.Combine(typeDirectoryPath, GetFileName(entityId)));
@@ -204,7 +204,7 @@ namespace RapidRepository.Database
         /// </summary>
         private static string GetFileName(Guid entityId)
         {
-            return string.Format("{0}.json", entityId.ToString());
+            return entityId.ToString() + jsonExtension;
         }
 
         private static void AssertRapidDatabaseExists(IsolatedStorageFile store)
