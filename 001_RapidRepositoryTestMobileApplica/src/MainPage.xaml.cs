@@ -72,37 +72,35 @@ namespace RapidRepository.TestMobileApplication
         }
 
         /// <summary>
-        /// r.Next(0, Length) excludes the upper bound, so indices run from 0 to Length - 1.
-        /// r.Next() yields 0 to Int32.MaxValue - 1, so phone numbers are decimal strings of up to
-        /// 10 digits.
+        /// random.Next(0, Length) excludes the upper bound, so indices run from 0 to Length - 1.
+        /// random.Next() yields 0 to Int32.MaxValue - 1, so phone numbers are decimal strings of up
+        /// to 10 digits.
         /// </summary>
         private static Customer CreateCustomer()
         {
-            Random r = random;
-
             Customer customer = new Customer()
             {
-                FirstName = GetFirstName(r.Next(0, firstNames.Length)),
-                LastName = GetLastName(r.Next(0, lastNames.Length)),
+                FirstName = GetFirstName(random.Next(0, firstNames.Length)),
+                LastName = GetLastName(random.Next(0, lastNames.Length)),
                 Id = Guid.NewGuid(),
                 Address = new Address()
                 {
-                    PostCode = GetPostCode(r.Next(0,postCodes.Length)),
-                    HouseNumber = r.Next()
+                    PostCode = GetPostCode(random.Next(0,postCodes.Length)),
+                    HouseNumber = random.Next()
                 },
                 ContactNumbers = new System.Collections.Generic.List<ContactNumber>()
             };
 
             customer.ContactNumbers.Add(new ContactNumber()
             {
-                Number = r.Next().ToString(),
+                Number = random.Next().ToString(),
                 ContactNumberType = ContactNumberType.Landline,
 
             });
 
             customer.ContactNumbers.Add(new ContactNumber()
             {
-                Number = r.Next().ToString(),
+                Number = random.Next().ToString(),
                 ContactNumberType = ContactNumberType.Mobile,
             });
 

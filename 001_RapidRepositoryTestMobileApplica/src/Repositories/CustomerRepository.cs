@@ -1,27 +1,31 @@
 namespace RapidRepository.TestMobileApplication.Repositories
 {
+	using System;
+	using RapidRepository.Context;
+	using RapidRepository.TestMobileApplication.Entities;
+
 	/// <summary>
 	/// Saves the current context right after every add, update or delete, so callers need not call
 	/// SaveChanges.
 	/// </summary>
-	public class CustomerRepository : RapidRepository<global::RapidRepository.TestMobileApplication.Entities.Customer>
+	public class CustomerRepository : RapidRepository<Customer>
 	{
-		public override global::RapidRepository.TestMobileApplication.Entities.Customer Add(global::RapidRepository.TestMobileApplication.Entities.Customer entity)
+		public override Customer Add(Customer entity)
 		{
-			global::RapidRepository.TestMobileApplication.Entities.Customer result = base.Add(entity);
+			Customer result = base.Add(entity);
 			// Must follow the base call, so the change is included in this save.
-			global::RapidRepository.Context.RapidContext.CurrentContext.SaveChanges();
+			RapidContext.CurrentContext.SaveChanges();
 			return result;
 		}
-		public override void Delete(System.Guid id)
+		public override void Delete(Guid id)
 		{
 			base.Delete(id);
-			global::RapidRepository.Context.RapidContext.CurrentContext.SaveChanges();
+			RapidContext.CurrentContext.SaveChanges();
 		}
-		public override global::RapidRepository.TestMobileApplication.Entities.Customer Update(global::RapidRepository.TestMobileApplication.Entities.Customer entity)
+		public override Customer Update(Customer entity)
 		{
-			global::RapidRepository.TestMobileApplication.Entities.Customer result = base.Update(entity);
-			global::RapidRepository.Context.RapidContext.CurrentContext.SaveChanges();
+			Customer result = base.Update(entity);
+			RapidContext.CurrentContext.SaveChanges();
 			return result;
 		}
 	}
