@@ -20,14 +20,14 @@ namespace RapidRepository.Tests
             // Hides the status bar so the test runner gets the whole screen.
             SystemTray.IsVisible = false;
             var testPage = UnitTestSystem.CreateTestPage() as IMobileTestPage;
-            var navigationStack = ((App.Current.RootVisual) as PhoneApplicationFrame);
+            var rootFrame = App.Current.RootVisual as PhoneApplicationFrame;
             // The hardware Back key is cancelled whenever the test page handled it by navigating
             // back itself, so the app only exits when the runner has nowhere left to go back to.
             BackKeyPress += (x, xe) => xe.Cancel = testPage.NavigateBack();
           
             // Replaces the frame's content with the runner page itself instead of navigating to
             // it.
-            navigationStack.Content = testPage;
+            rootFrame.Content = testPage;
         }
     }
 }
